@@ -100,6 +100,8 @@ public class ProgressLogic : MonoBehaviour
 
     public void LevelUp(float time)
     {
+        if (!reachedMax())
+            progressAsTime += time;
     }
 
     void Update()
