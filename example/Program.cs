@@ -51,8 +51,9 @@ public static class Example
             new GameObject("Main Camera").AddComponent<Camera>().transform.position = new Vector3(0, 0, -10);
             GameObject klocki = new GameObject("Klocki");
             Sound(klocki, "end", 2, false);
-            Sound(new GameObject("Tlo"), "music", 60, true);
-            GameObject.Find("Tlo").AddComponent<Soundy>();
+            GameObject tlo = new GameObject("Tlo");
+            Sound(tlo, "music", 60, true);
+            tlo.AddComponent<Soundy>();
             new GameObject("Ads").AddComponent<Ads>();
 
             new GameObject("Tap").AddComponent<TapHelp>();
