@@ -25,7 +25,7 @@ public class ProgressLogic : MonoBehaviour
         Mesh m = new Mesh();
         m.name = "ScriptedMesh";
         m.vertices = new[] { new Vector3(-width, -height, 0.01f), new Vector3(width, -height, 0.01f), new Vector3(width, height, 0.01f), new Vector3(-width, height, 0.01f) };
-        m.uv = new[] { new Vector2(0, 0), new Vector2(0, 1), new Vector2(1, 1), new Vector2(1, 0) };
+        m.uv = new[] { new Vector2(0, 0), new Vector2(1, 0), new Vector2(1, 1), new Vector2(0, 1) };
         m.triangles = new[] { 0, 1, 2, 0, 2, 3 };
         m.RecalculateNormals();
 

@@ -30,7 +30,8 @@ public class TapHelp : MonoBehaviour {
     }
 
     /// <summary>
-    /// The guard keeps repeated calls from starting a second pulse loop.
+    /// The guard keeps repeated calls from starting a second pulse loop, and a loop left over
+    /// from a StopHelp that hasn't yet ended is stopped before the new one starts.
     /// </summary>
     public void StartHelp() {
         if (started)
@@ -42,6 +43,7 @@ public class TapHelp : MonoBehaviour {
 
         helpInfo.Show(1f);
 
+        StopAllCoroutines();
         StartCoroutine(StartHelpRoutine());
     }
 

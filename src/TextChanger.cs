@@ -135,6 +135,7 @@ public class TextChanger : MonoBehaviour {
 
         started = Time.time + (times * speed * 2);
 
+        StopCoroutine("Pulse");
         StartCoroutine("Pulse", param);
     }
 

@@ -150,12 +150,22 @@ namespace UnityEngine
     {
         public void StartCoroutine(IEnumerator routine)
         {
-            PlayerLoop.Resume(routine);
+            PlayerLoop.Resume(routine, this, null);
         }
 
         public void StartCoroutine(string methodName, object value)
         {
-            StartCoroutine((IEnumerator)PlayerLoop.Message(GetType(), methodName).Invoke(this, new[] { value }));
+            PlayerLoop.Resume((IEnumerator)PlayerLoop.Message(GetType(), methodName).Invoke(this, new[] { value }), this, methodName);
+        }
+
+        public void StopCoroutine(string methodName)
+        {
+            PlayerLoop.Stop(this, methodName);
+        }
+
+        public void StopAllCoroutines()
+        {
+            PlayerLoop.Stop(this, null);
         }
     }
 

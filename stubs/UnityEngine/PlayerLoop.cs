@@ -25,6 +25,8 @@ namespace UnityEngine
         private class Routine
         {
             public IEnumerator body;
+            public MonoBehaviour owner;
+            public string method;
             public double resumeAt;
             public int frame;
         }
@@ -71,7 +73,7 @@ namespace UnityEngine
             Send("Update");
             List<Routine> due = routines.FindAll(r => r.resumeAt >= 0 ? r.resumeAt <= Time.gameTime : r.frame < frame);
             routines.RemoveAll(due.Contains);
-            foreach (Routine routine in due) Resume(routine.body);
+            foreach (Routine routine in due) Resume(routine.body, routine.owner, routine.method);
             foreach (AudioSource source in Object.FindObjectsOfType<AudioSource>()) source.Advance(FrameTime);
             Input.pressed.Clear();
         }
@@ -106,11 +108,19 @@ namespace UnityEngine
             if (loaded) Awake(component);
         }
 
-        internal static void Resume(IEnumerator body)
+        internal static void Resume(IEnumerator body, MonoBehaviour owner, string method)
         {
             if (!body.MoveNext()) return;
             WaitForSeconds wait = body.Current as WaitForSeconds;
-            routines.Add(new Routine { body = body, resumeAt = wait == null ? -1 : Time.gameTime + wait.seconds, frame = frame });
+            routines.Add(new Routine { body = body, owner = owner, method = method, resumeAt = wait == null ? -1 : Time.gameTime + wait.seconds, frame = frame });
+        }
+
+        /// <summary>
+        /// Drops the owner's waiting coroutines: those started by that method name, or all of them.
+        /// </summary>
+        internal static void Stop(MonoBehaviour owner, string method)
+        {
+            routines.RemoveAll(r => r.owner == owner && (method == null || r.method == method));
         }
 
         internal static MethodInfo Message(Type type, string name)
