@@ -573,9 +573,7 @@ public class KlockiLogic2 : MonoBehaviour {
 
 	public void MoveDown (bool animate) {
 		for (int y = 0; y < rows; y++) {
-			for (int i = 0; i < columns; i++) {
-				int x = i;
-				
+			for (int x = 0; x < columns; x++) {
 				if (matrix[x][y]!=null) {
 					if (y==0) {
 						if (x!=wiodacy) {
@@ -591,7 +589,7 @@ public class KlockiLogic2 : MonoBehaviour {
 					} else if (isFriend (klocek, x, y-1))
 					{
 						Promote (x, y, x, y-1, animate);
-					} else if (isVictim (klocek, i, y-1))
+					} else if (isVictim (klocek, x, y-1))
 					{
 						Attack (x, y, x, y-1, animate);
 						Lose ();
