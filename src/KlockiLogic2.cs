@@ -621,14 +621,14 @@ public class KlockiLogic2 : MonoBehaviour {
 	bool turnLeft () {
 		KlocekLogic klocek = matrix [wiodacy] [0];
 		bool specialCondition = false;
-		if (infinityMode && isOccupied ((int) wiodacy, 1) && matrix [wiodacy] [1].GetValue () == 9) {
+		if (infinityMode && isOccupied (wiodacy, 1) && matrix [wiodacy] [1].GetValue () == 9) {
 			specialCondition = true;
 		}
 
-		if (isEnemy (klocek, (int) wiodacy, 1) || specialCondition) {
-			return !(wiodacy==0?true:false);
+		if (isEnemy (klocek, wiodacy, 1) || specialCondition) {
+			return wiodacy!=0;
 		} else {
-			return wiodacy==0?true:false;
+			return wiodacy==0;
 		}
 	}
 
