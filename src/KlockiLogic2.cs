@@ -206,7 +206,7 @@ public class KlockiLogic2 : MonoBehaviour {
 
 	private WinCategory CheckResults (bool reachedGoal, ref float resultingTime) {
 		PlayerPrefs.SetInt ("playedGames", ++playedGames);
-		resultingTime = ((Time.realtimeSinceStartup - playTime));
+		resultingTime = Time.realtimeSinceStartup - playTime;
 
 
 
@@ -251,8 +251,7 @@ public class KlockiLogic2 : MonoBehaviour {
 		}, delegate(KlocekLogic deallocateObject) {
 			iTween.Stop(deallocateObject.gameObject);
 			deallocateObject.spriteRenderer.enabled = false;
-		}, delegate(KlocekLogic initializeObject, int value) {
-			KlocekLogic klocekLogic = initializeObject;
+		}, delegate(KlocekLogic klocekLogic, int value) {
 			klocekLogic.spriteRenderer.material.color = Color.white;
 			klocekLogic.gameObject.transform.rotation = klocekLogic.defaultRotation;
 			klocekLogic.gameObject.transform.localScale = klocekLogic.defaultScale;
