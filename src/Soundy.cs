@@ -103,8 +103,7 @@ public class Soundy : MonoBehaviour
         if (effect == Effect.NONE) return 0;
         // The stop is scheduled this many seconds early to fit the 2 s fade-out, and a zero cut
         // means no early stop.
-        float cut = Mathf.Min(effect == Effect.FADE_IN ? 0 : 2, duration);
-        return cut;
+        return Mathf.Min(effect == Effect.FADE_IN ? 0 : 2, duration);
     }
 
     public AudioClip GetNextClip()
