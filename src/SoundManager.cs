@@ -28,18 +28,17 @@ public class SoundManager
 
     /// <summary>
     /// Stops the layer's previous source, and the new one follows the layer's wanted state. The
-    /// parameters shadow the fields, so the caller must store the result.
+    /// caller stores the result in the layer's field.
     /// </summary>
-    public Soundy set(Soundy source, Soundy primary, ref bool primaryPlaying)
+    public Soundy set(Soundy source, Soundy previous, ref bool playing)
     {
-        if (primary != null && primary.isPlaying) primary.Stop();
-        primary = source;
-        if (primaryPlaying)
+        if (previous != null && previous.isPlaying) previous.Stop();
+        if (playing)
         {
             if (!source.isPlaying) source.Play();
         }
         else if (source.isPlaying) source.Stop();
-        return primary;
+        return source;
     }
 
     public void PlayPrimary()
